@@ -23,7 +23,7 @@ namespace GameStateManagement
 
         #region Properties
 
-        protected IList<MenuEntry> MenuEntries
+        protected internal IList<MenuEntry> MenuEntries
         {
             get { return menu.MenuEntries; }
         }

@@ -14,7 +14,7 @@ namespace Prirobex
         public event NetworkStatusChangedHandler NetworkOnline;
         public event NetworkStatusChangedHandler NetworkOffline;
 
-        public bool IsNetworkAvailable { get; internal set; }
+        public bool IsNetworkAvailable { get; private set; }
 
         /// <summary>
         /// Reads the network's state, raising NetworkOnline when it is up, and follows its changes.
@@ -25,7 +25,7 @@ namespace Prirobex
             OnNetworkChanged(NetworkInterface.GetIsNetworkAvailable());
         }
 
-        void OnNetworkChanged(bool isAvailable)
+        internal void OnNetworkChanged(bool isAvailable)
         {
             IsNetworkAvailable = isAvailable;
 

@@ -23,7 +23,7 @@ namespace UserInterfaceSample.Controls
         /// </summary>
         const float FlickFriction = 4;
 
-        protected readonly List<string> Rows = new List<string>();
+        protected internal readonly List<string> Rows = new List<string>();
 
         SpriteFont font;
         float scroll;
