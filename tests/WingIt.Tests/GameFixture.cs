@@ -138,6 +138,15 @@ namespace WingIt.Tests
             Top.HandleInput(new GameTime(time, TimeSpan.Zero), input);
         }
 
+        /// <summary>
+        /// Taps the top menu's entry.
+        /// </summary>
+        public void Select(int entry)
+        {
+            Vector2 position = ((MenuScreen)Top).MenuEntries[entry].Position;
+            Tap(position.X + 5, position.Y);
+        }
+
         public void Dispose()
         {
             Run(() => Game.Dispose());

@@ -19,6 +19,7 @@ namespace WingIt.Tests
         public StartTest(GameFixture game)
         {
             this.game = game;
+            Global.Settings.IsMusicEnabled = Global.Settings.IsSoundEnabled = Global.Settings.IsVibrationEnabled = true;
         }
 
         [Fact]
@@ -34,7 +35,6 @@ namespace WingIt.Tests
         {
             game.Run(() =>
             {
-                Global.Settings.IsVibrationEnabled = true;
                 game.StartRound();
 
                 Assert.IsType<GameplayScreen>(game.Top);
