@@ -1,3 +1,4 @@
+using System.IO.IsolatedStorage;
 using System.Reflection;
 using Fly;
 using GameStateManagement;
@@ -76,6 +77,11 @@ namespace WingIt.Tests
         {
             game.Run(() =>
             {
+                using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    if (storage.FileExists("ScreenManager.dat"))
+                        storage.DeleteFile("ScreenManager.dat");
+                }
                 ComeBack();
                 Assert.IsType<MainMenuScreen>(game.Top);
             });
