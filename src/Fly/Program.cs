@@ -25,6 +25,7 @@ namespace Fly
 
             bool activated;
             bool wasPressed;
+            Vector2 lastPosition;
 
             public Phone(Game game, bool activated)
                 : base(game)
@@ -43,19 +44,22 @@ namespace Fly
 
             /// <summary>
             /// The touch panel takes the events as the mouse's, so EnableMouseTouchPoint and
-            /// EnableMouseGestures decide whether they become touches and gestures.
+            /// EnableMouseGestures decide whether they become touches and gestures. As with a
+            /// finger, a move is reported only when the position changes.
             /// </summary>
             public override void Update(GameTime gameTime)
             {
                 MouseState mouse = Mouse.GetState();
                 bool pressed = mouse.LeftButton == ButtonState.Pressed;
-                if (pressed || wasPressed)
+                Vector2 position = new Vector2(mouse.X, mouse.Y);
+                if (pressed != wasPressed || (pressed && position != lastPosition))
                 {
                     TouchLocationState state = !wasPressed ? TouchLocationState.Pressed :
                         pressed ? TouchLocationState.Moved : TouchLocationState.Released;
-                    addTouchEvent.Invoke(null, new object[] { 0, state, new Vector2(mouse.X, mouse.Y), true });
+                    addTouchEvent.Invoke(null, new object[] { 0, state, position, true });
                 }
                 wasPressed = pressed;
+                lastPosition = position;
             }
         }
 
