@@ -193,13 +193,14 @@ namespace FarseerPhysics.Dynamics
             if (dt <= 0)
                 return;
 
-            foreach (Body body in BodyList.ToArray())
+            Body[] bodies = BodyList.ToArray();
+            foreach (Body body in bodies)
             {
                 if (body.BodyType != BodyType.Dynamic)
                     continue;
                 body.Integrate(gravity, dt);
 
-                foreach (Body other in BodyList.ToArray())
+                foreach (Body other in bodies)
                 {
                     if (other.BodyType != BodyType.Static)
                         continue;
