@@ -104,7 +104,9 @@ namespace Fly
                     
                     slLoading = new ScoreloopLoadingScreen(ScoreloopLoadingScreen.Method.Submitting, 10000);
                     // The handlers are attached before SubmitScore is called, so a result raised
-                    // during the call still reaches them.
+                    // during the call still reaches them, and once after an unanswered attempt.
+                    ScoreloopManager.ScoreSubmittedSuccessfully -= ScoreloopManager_ScoreSubmittedSuccessfully;
+                    ScoreloopManager.ScoreSubmissionFailed -= ScoreloopManager_ScoreSubmissionFailed;
                     ScoreloopManager.ScoreSubmittedSuccessfully += new ScoreloopManager.OnScoreSubmittedSuccessfullyHandler(ScoreloopManager_ScoreSubmittedSuccessfully);
                     ScoreloopManager.ScoreSubmissionFailed += new ScoreloopManager.OnScoreSubmissionFailed(ScoreloopManager_ScoreSubmissionFailed);
                     ScreenManager.AddScreen(slLoading, ControllingPlayer);
@@ -118,7 +120,9 @@ namespace Fly
             else if (NetworkManager.Instance.IsNetworkAvailable)
             {
                 
-                // Subscribed before Initialize so the authentication result is not missed.
+                // Subscribed before Initialize so the authentication result is not missed, and
+                // only once however many attempts went unanswered.
+                ScoreloopManager.Authenticated -= ScoreloopManager_Authenticated;
                 ScoreloopManager.Authenticated +=  new ScoreloopManager.OnAuthenticatedHandler(ScoreloopManager_Authenticated);
                 ScoreloopManager.Initialize();
                 ScreenManager.AddScreen(new ScoreloopLoadingScreen(ScoreloopLoadingScreen.Method.Authenticating, 15000), ControllingPlayer);
@@ -140,8 +144,9 @@ namespace Fly
             if (!isPendingScore)            
                 GuideHelper.ShowOKAlertMessageBox("Score Submitted","Your score of " + score + " has been successfully submitted."); 
             
-            // Removes itself after handling one result.
+            // Removes both result handlers after handling one result.
             ScoreloopManager.ScoreSubmittedSuccessfully -= ScoreloopManager_ScoreSubmittedSuccessfully;
+            ScoreloopManager.ScoreSubmissionFailed -= ScoreloopManager_ScoreSubmissionFailed;
         }
 
         private void ScoreloopManager_ScoreSubmissionFailed(int level, double score)
@@ -151,6 +156,7 @@ namespace Fly
             if (!ScoreloopManager.PendingScores.Contains((int)score))
                 ScoreloopManager.PendingScores.Add((int)score);
             ScoreloopManager.ScoreSubmissionFailed-=ScoreloopManager_ScoreSubmissionFailed;
+            ScoreloopManager.ScoreSubmittedSuccessfully -= ScoreloopManager_ScoreSubmittedSuccessfully;
         }
 
         void ScoreloopManager_Authenticated(Scoreloop.CoreSocial.API.Model.Session session)

@@ -108,6 +108,8 @@ namespace Fly
         List<Obstacle> _container;
 
         static Texture2D texture;
+        // Each obstacle kind has its own flag, so another type's loading does not skip its texture.
+        public new static bool IsStaticContentLoaded = false;
 
 
         public Obstacle(GameScreen parent, List<Obstacle> container, Vector2 position)
@@ -183,6 +185,7 @@ namespace Fly
     public class TreeObstacle : Obstacle
     {
         static Texture2D texture;
+        public new static bool IsStaticContentLoaded = false;
 
         public TreeObstacle(GameScreen parent, List<Obstacle> container, Vector2 position)
             : base(parent, container, position)

@@ -160,6 +160,7 @@ namespace Fly
         void ScoreloopManager_Authenticated(Scoreloop.CoreSocial.API.Model.Session session)
         {
             int[] scores = ScoreloopManager.PendingScores.ToArray();
+            ScoreloopManager.ScoreSubmittedSuccessfully -= ScoreloopManager_ScoreSubmittedSuccessfully;
             ScoreloopManager.ScoreSubmittedSuccessfully += new ScoreloopManager.OnScoreSubmittedSuccessfullyHandler(ScoreloopManager_ScoreSubmittedSuccessfully);
             foreach (int s in scores)
             {

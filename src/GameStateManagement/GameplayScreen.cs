@@ -104,7 +104,8 @@ namespace GameStateManagement {
 		
 		/// <summary>
 		/// Reads in exactly the order Serialize writes: start flag, nextObstacle, obstacle count,
-		/// each obstacle, then player. Any pending countdown is removed first.
+		/// each obstacle with whether it is a tree, then player. Any pending countdown is removed
+		/// first.
 		/// </summary>
 		public override void Deserialize(Stream stream) {
 			if(cdScreen != null) {
@@ -119,7 +120,7 @@ namespace GameStateManagement {
 				var obstacleCount = sr.ReadInt32();
 				obstacleList = new List<Obstacle>();
 				for(var i = 0; i < obstacleCount; i++) {
-					var o = new Obstacle(this, obstacleList, Vector2.Zero);
+					var o = sr.ReadBoolean() ? new TreeObstacle(this, obstacleList, Vector2.Zero) : new Obstacle(this, obstacleList, Vector2.Zero);
 					o.Initialize();
 					o.LoadContent(ScreenManager.Game.Content);
 					o.Deserialize(sr);
@@ -139,6 +140,7 @@ namespace GameStateManagement {
 				
 				sw.Write(obstacleList.Count);
 				foreach(var o in obstacleList) {
+					sw.Write(o is TreeObstacle);
 					o.Serialize(sw);
 				}
 				

@@ -86,7 +86,7 @@ namespace GameStateManagement
 
         public override void HandleInput(GameTime gameTime, InputState input)
         {
-            if (input.IsMenuUp(ControllingPlayer))
+            if (input.IsMenuSelect(ControllingPlayer, out _))
             {
                 // Accepted always reports PlayerIndex.One, whichever player pressed.
                 if (Accepted != null)

@@ -98,14 +98,14 @@ namespace GameStateManagement
             base.UpdateMenuEntryLocations();
 
             // Example: with the resume entry 100 wide, the quit entry 80 wide and centre X 400,
-            // menuWidth is 380. Quit then sits at X 210 and resume at 210 + 200 + 50 = 460.
+            // menuWidth is 380. Quit then sits at X 210 and resume at 210 + 80 + 200 = 490.
             float titleHeight = font.MeasureString(menuTitle).Y + 50;
             // Calculate the widths of the menu entries
             float menuWidth = resumeGameMenuEntry.GetWidth(this) + 200 + quitGameMenuEntry.GetWidth(this);
             // quit menu entry is at the far left 
             quitGameMenuEntry.Position = new Vector2(Global.ScreenCenter.X - menuWidth / 2, yStart + titleHeight);
             // 200 pixel gap between the menu entries
-            resumeGameMenuEntry.Position = new Vector2(quitGameMenuEntry.Position.X + 200 + resumeGameMenuEntry.GetWidth(this) / 2, yStart + titleHeight);
+            resumeGameMenuEntry.Position = new Vector2(quitGameMenuEntry.Position.X + quitGameMenuEntry.GetWidth(this) + 200, yStart + titleHeight);
 
             // store the start position of the menu as a whole
             var menuHeight = titleHeight + quitGameMenuEntry.GetHeight(this);

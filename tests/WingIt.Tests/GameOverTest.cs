@@ -119,6 +119,27 @@ namespace WingIt.Tests
         }
 
         [Fact]
+        public void ASignInThatWentUnansweredIsAnsweredOnce()
+        {
+            game.Run(() =>
+            {
+                Open(true);
+                ScoreloopManager.User = null;
+                Submit();
+                NetworkManager.Instance.OnNetworkChanged(false);
+                game.Frames(15.5);
+                Assert.IsType<GameOverScreen>(game.Top);
+
+                NetworkManager.Instance.OnNetworkChanged(true);
+                Submit();
+                int sent = ScoreloopClient.Scores.Count;
+                game.Frames(0.3);
+
+                Assert.Equal(sent + 1, ScoreloopClient.Scores.Count);
+            });
+        }
+
+        [Fact]
         public void SubmitOfflineQueuesTheScoreOnce()
         {
             game.Run(() =>

@@ -4,6 +4,7 @@ using Fly;
 using GameStateManagement;
 using Microsoft.Phone.Shell;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Prirobex;
 using Xunit;
 
@@ -38,10 +39,13 @@ namespace WingIt.Tests
         {
             game.Run(() =>
             {
-                game.StartRound();
-                game.Frames(0.3);
+                GameplayScreen round = new GameplayScreen();
+                typeof(GameplayScreen).GetField("random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(round, new TreesOnly());
+                game.Open(round);
+                game.Frames(3.8);
                 Vector2 bird = WingItGame.World.BodyList[2].Position;
                 float[] obstacles = WingItGame.World.BodyList.Skip(3).Select(b => b.Position.X).ToArray();
+                Assert.NotEmpty(obstacles);
 
                 typeof(WingItGame).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(game.Game, new object[] { null, EventArgs.Empty });
@@ -52,7 +56,19 @@ namespace WingIt.Tests
                 Assert.Equal(bird, WingItGame.PlayerPosition);
                 Assert.Equal(bird, WingItGame.World.BodyList[2].Position);
                 Assert.Equal(obstacles, WingItGame.World.BodyList.Skip(3).Select(b => b.Position.X));
+                Assert.All(WingItGame.World.BodyList.Skip(3), b => Assert.Equal(2, b.FixtureList.Count));
             });
+        }
+
+        /// <summary>
+        /// Places every obstacle low, where a tree stands.
+        /// </summary>
+        class TreesOnly : Random
+        {
+            public override double NextDouble()
+            {
+                return 0.9;
+            }
         }
 
         [Fact]
@@ -103,6 +119,24 @@ namespace WingIt.Tests
                 game.Frames(0.6);
                 Assert.Equal(ScreenState.Hidden, menu.ScreenState);
             });
+        }
+
+        [Fact]
+        public void TheMessageBoxAcceptsOnEnterAndNotOnUp()
+        {
+            MessageBoxScreen box = new MessageBoxScreen("Sure?");
+            bool accepted = false;
+            box.Accepted += (s, e) => accepted = true;
+            InputState input = new InputState();
+
+            input.CurrentKeyboardStates[0] = new KeyboardState(Keys.Up);
+            box.HandleInput(new GameTime(), input);
+            Assert.False(accepted);
+
+            input.CurrentKeyboardStates[0] = new KeyboardState(Keys.Enter);
+            box.HandleInput(new GameTime(), input);
+            Assert.True(accepted);
+            Assert.True(box.IsExiting);
         }
 
         [Fact]
