@@ -1,5 +1,4 @@
 #region Using Statements
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
@@ -18,8 +17,6 @@ namespace Prirobex
         const string SoundFolder = "Sounds/";
 
         static AudioManager instance;
-
-        Dictionary<string, SoundEffect> cues = new Dictionary<string, SoundEffect>();
 
         #endregion
 
@@ -48,13 +45,7 @@ namespace Prirobex
             if (!Global.Settings.IsSoundEnabled)
                 return;
 
-            SoundEffect cue;
-            if (!instance.cues.TryGetValue(name, out cue))
-            {
-                cue = instance.Game.Content.Load<SoundEffect>(SoundFolder + name);
-                instance.cues[name] = cue;
-            }
-            cue.Play();
+            instance.Game.Content.Load<SoundEffect>(SoundFolder + name).Play();
         }
 
         #endregion
