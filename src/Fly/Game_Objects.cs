@@ -204,11 +204,11 @@ namespace Fly
             Vector2 colSize = (new Vector2(60, 55) - colLeft) / WingItGame.PixelsPerMeter;
             Vector2 colRight = (new Vector2(62, 135) + colLeft) / WingItGame.PixelsPerMeter;
 
-            Body = BodyFactory.CreateRectangle(WingItGame.World, 25 / 64f, 200 / 64f, 5f, colRight);
+            Body = BodyFactory.CreateRectangle(WingItGame.World, 25 / WingItGame.PixelsPerMeter, 200 / WingItGame.PixelsPerMeter, 5f, colRight);
             Body.IsStatic = true;
             Body.Position = _position;
             
-            FixtureFactory.AttachRectangle(115f / 64, 95f / 64f, 5f, colSize, Body);
+            FixtureFactory.AttachRectangle(115f / WingItGame.PixelsPerMeter, 95f / WingItGame.PixelsPerMeter, 5f, colSize, Body);
 
             Enabled = true;
         }

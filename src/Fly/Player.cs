@@ -51,7 +51,7 @@ namespace Fly
             Body.BodyType = BodyType.Dynamic;
             Body.Mass = 0.50f;
             // Pixel position divided by 64 gives simulation units: (32, 80) becomes (0.5, 1.25).
-            Body.Position = new Vector2(32, 80) / 64;
+            Body.Position = new Vector2(32, 80) / WingItGame.PixelsPerMeter;
             // Scaled by frame rate from a base of 200 per 60 frames. At 30 fps the force is 100.
             Body.ApplyForce(new Vector2(200.0f / 60f * (float)Global.FramesPerSecond, 0));
             Body.Friction = 0;
@@ -158,7 +158,7 @@ namespace Fly
             bool goUp = false;
 
             // Negative Y is upward. Scaled by frame time: at 1/30 s the impulse is (0, -0.3).
-            Vector2 impulse = new Vector2(0, -9) * (float)gameTime.TotalSeconds;
+            Vector2 impulse = new Vector2(0, WingItGame.Impulse) * (float)gameTime.TotalSeconds;
 
             // This is checked every frame, so holding a touch or Space keeps pushing the bird up.
             if (input.TouchState.Count > 0 || input.CurrentKeyboardStates[0].IsKeyDown(Keys.Space))
@@ -199,7 +199,7 @@ namespace Fly
         public override void Draw(SpriteBatch spriteBatch)
         {
             // Simulation units to pixels at 64 per unit, matching the division in Initialize.
-            var drawPos = Body.Position * 64;
+            var drawPos = Body.Position * WingItGame.PixelsPerMeter;
             // The texture centre is the pivot, so rotation turns the sprite about its middle.
             var origin = new Vector2(Sprite.Texture.Width / 2.0f, Sprite.Texture.Height / 2.0f);
 

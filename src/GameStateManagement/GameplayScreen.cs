@@ -52,19 +52,19 @@ namespace GameStateManagement {
 			Global.CameraPosition = Vector2.Zero;
 			
 			// Gravity is 8 m/s² pointing down the screen.
-			WingItGame.World = new World(Vector2.UnitY * 8);
+			WingItGame.World = new World(Vector2.UnitY * WingItGame.Gravity);
 			
 			// Walls are twice the back buffer width plus 1 m long and 1 m thick. For an 800 px
 			// width that is 800/64*2+1 = 26 m. Zero friction lets the player slide along them.
-			topWall = BodyFactory.CreateRectangle(WingItGame.World, Global.Graphics.PreferredBackBufferWidth / 64f * 2 + 1, 1, 20);
+			topWall = BodyFactory.CreateRectangle(WingItGame.World, Global.Graphics.PreferredBackBufferWidth / WingItGame.PixelsPerMeter * 2 + 1, 1, 20);
 			topWall.Friction = 0;
 			// The center sits at -0.5 m, so the wall's lower edge lies on the screen top.
 			topWall.Position = new Vector2(0, -0.5f);
 			
-			bottomWall = BodyFactory.CreateRectangle(WingItGame.World, Global.Graphics.PreferredBackBufferWidth / 64f * 2 + 1, 1, 20);
+			bottomWall = BodyFactory.CreateRectangle(WingItGame.World, Global.Graphics.PreferredBackBufferWidth / WingItGame.PixelsPerMeter * 2 + 1, 1, 20);
 			bottomWall.Friction = 0;
 			// Center at the screen bottom, for example 480/64 = 7.5 m.
-			bottomWall.Position = new Vector2(0, Global.Graphics.PreferredBackBufferHeight) / 64f;
+			bottomWall.Position = new Vector2(0, Global.Graphics.PreferredBackBufferHeight) / WingItGame.PixelsPerMeter;
 			
 			player = new Player(this);
 			player.Initialize();
@@ -176,13 +176,13 @@ namespace GameStateManagement {
 			// The camera starts following once the player passes a quarter of the screen width.
 			// For an 800 px width that is 400/64/2 = 3.125 m. After that the player stays 200 px
 			// from the left edge, and both walls move along so they stay on screen.
-			if(player.Body.Position.X > (Global.ScreenCenter.X / 64) / 2) {
-				Global.CameraPosition.X = ((player.Body.Position.X * 64) - (Global.ScreenCenter.X / 2)) * -1;
+			if(player.Body.Position.X > (Global.ScreenCenter.X / WingItGame.PixelsPerMeter) / 2) {
+				Global.CameraPosition.X = ((player.Body.Position.X * WingItGame.PixelsPerMeter) - (Global.ScreenCenter.X / 2)) * -1;
 				Global.View = Matrix.CreateTranslation(new Vector3(Global.CameraPosition - Global.ScreenCenter, 0)) *
 						Matrix.CreateTranslation(new Vector3(Global.ScreenCenter, 0));
 				
-				topWall.Position = -Global.CameraPosition / 64 - new Vector2(0, 0.5f);
-				bottomWall.Position = new Vector2(-Global.CameraPosition.X / 64, bottomWall.Position.Y);
+				topWall.Position = -Global.CameraPosition / WingItGame.PixelsPerMeter - new Vector2(0, 0.5f);
+				bottomWall.Position = new Vector2(-Global.CameraPosition.X / WingItGame.PixelsPerMeter, bottomWall.Position.Y);
 			}
 		}
 		
@@ -242,7 +242,7 @@ namespace GameStateManagement {
 					var pos = new Vector2(nextObstacle, (float)Math.Round(r / 5, 1) * 5);
 					
 					Obstacle o;
-					if(pos.Y < (Global.ScreenSize.Y / 64) * 0.6f) {
+					if(pos.Y < (Global.ScreenSize.Y / WingItGame.PixelsPerMeter) * 0.6f) {
 						o = new Obstacle(this, obstacleList, pos);
 					} else {
 						o = new TreeObstacle(this, obstacleList, pos);
@@ -321,7 +321,7 @@ namespace GameStateManagement {
 			
 			// Uses the bottom wall's x, which follows the camera, so the label stays at the left
 			// of the view.
-			sb.DrawString(gameFont, "Distance: " + ((int)WingItGame.PlayerPosition.X).ToString() + "m", new Vector2(bottomWall.Position.X * 64 + 20, Global.ScreenSize.Y - 32), Color.White);
+			sb.DrawString(gameFont, "Distance: " + ((int)WingItGame.PlayerPosition.X).ToString() + "m", new Vector2(bottomWall.Position.X * WingItGame.PixelsPerMeter + 20, Global.ScreenSize.Y - 32), Color.White);
 			
 			sb.End();
 			
