@@ -34,7 +34,7 @@ namespace Fly
 
         #endregion
 
-        #region Initalize
+        #region Initialization
         public GameOverScreen() : base("Game Over")
         {
             // name is static but is reloaded from the saved default on every construction.
@@ -211,7 +211,7 @@ namespace Fly
 
           
             // These are half the viewport sizes, which gives the centre. 800x480 gives (400, 240).
-            Vector2 viewportSize = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2);
+            Vector2 viewportCenter = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2, ScreenManager.GraphicsDevice.Viewport.Height / 2);
             string scoreText = "Your Score: " + score + "m";
             // The first entry of the local table is shown as the top score.
             string highScoreText = "Top Score: " + Global.HighScoreData.Score[0] + "m";
@@ -221,8 +221,8 @@ namespace Fly
             // The score line ends one gap above the centre, and the top score line is stacked
             // above it. With a measured height of 30, the score sits at y 200 and the top score at
             // y 160. The text is drawn at scale 1.2 but measured unscaled.
-            Vector2 scorePosition = new Vector2(viewportSize.X - scoreSize.X / 2, viewportSize.Y - scoreSize.Y - gap);
-            Vector2 highScorePosition = new Vector2(viewportSize.X - highScoreSize.X / 2, scorePosition.Y - highScoreSize.Y - gap);
+            Vector2 scorePosition = new Vector2(viewportCenter.X - scoreSize.X / 2, viewportCenter.Y - scoreSize.Y - gap);
+            Vector2 highScorePosition = new Vector2(viewportCenter.X - highScoreSize.X / 2, scorePosition.Y - highScoreSize.Y - gap);
             spriteBatch.Begin();
             spriteBatch.Draw(background.Texture, Vector2.Zero, Color.White);
 

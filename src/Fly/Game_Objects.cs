@@ -161,11 +161,11 @@ namespace Fly
         protected virtual void DrawObstacle(SpriteBatch sBatch, Sprite sprite, Vector2 size)
         {
             var pos = Body.Position * WingItGame.PixelsPerMeter;
-            var siz = size * WingItGame.PixelsPerMeter;
+            var pixelSize = size * WingItGame.PixelsPerMeter;
             var origin = sprite.Origin;
 
             sBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, Global.View);
-            sBatch.Draw(sprite.Texture, new RectangleF(pos, siz), null, Color.White, 0, origin, SpriteEffects.None, 1);
+            sBatch.Draw(sprite.Texture, new RectangleF(pos, pixelSize), null, Color.White, 0, origin, SpriteEffects.None, 1);
             sBatch.End();
         }
 
@@ -200,15 +200,15 @@ namespace Fly
             _position.Y = fieldBottom.Y - size.Y / 2 - 0.5f;
 
 
-            Vector2 colLeft = new Vector2(64, 96);
-            Vector2 colSize = (new Vector2(60, 55) - colLeft) / WingItGame.PixelsPerMeter;
-            Vector2 colRight = (new Vector2(62, 135) + colLeft) / WingItGame.PixelsPerMeter;
+            Vector2 textureCenter = new Vector2(64, 96);
+            Vector2 crownOffset = (new Vector2(60, 55) - textureCenter) / WingItGame.PixelsPerMeter;
+            Vector2 trunkOffset = (new Vector2(62, 135) + textureCenter) / WingItGame.PixelsPerMeter;
 
-            Body = BodyFactory.CreateRectangle(WingItGame.World, 25 / WingItGame.PixelsPerMeter, 200 / WingItGame.PixelsPerMeter, 5f, colRight);
+            Body = BodyFactory.CreateRectangle(WingItGame.World, 25 / WingItGame.PixelsPerMeter, 200 / WingItGame.PixelsPerMeter, 5f, trunkOffset);
             Body.IsStatic = true;
             Body.Position = _position;
             
-            FixtureFactory.AttachRectangle(115f / WingItGame.PixelsPerMeter, 95f / WingItGame.PixelsPerMeter, 5f, colSize, Body);
+            FixtureFactory.AttachRectangle(115f / WingItGame.PixelsPerMeter, 95f / WingItGame.PixelsPerMeter, 5f, crownOffset, Body);
 
             Enabled = true;
         }

@@ -274,13 +274,13 @@ namespace Fly
                     {
                         using (IsolatedStorageFileStream stream = container.OpenFile(filePath, FileMode.Open))
                         {
-                            using (BinaryReader writer = new BinaryReader(stream))
+                            using (BinaryReader reader = new BinaryReader(stream))
                             {
-                                int len = writer.ReadInt32();
+                                int len = reader.ReadInt32();
                                 ScoreloopManager.PendingScores = new List<int>();
                                 for (int i = 0; i < len; i++)
                                 {
-                                    ScoreloopManager.PendingScores.Add(writer.ReadInt32());
+                                    ScoreloopManager.PendingScores.Add(reader.ReadInt32());
                                 }
                             }
                         }

@@ -184,11 +184,11 @@ namespace GameStateManagement
             sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(scoreBackground.X + scoreBackground.Width - 3, 0, 3, Global.ScreenSize.Y), clr);
             sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X + chooserBackground.Width - 3, 0, 3, chooserBackground.Height), clr);
 
-            float count = chooserBackground.Height / 3f;
+            float rowHeight = chooserBackground.Height / 3f;
             
-            sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X, count - 3, chooserBackground.Width, 3), clr);
-            sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X, (count * 2) - 3, chooserBackground.Width, 3), clr);
-            sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X, (count * 3) - 3, chooserBackground.Width, 3), clr);
+            sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X, rowHeight - 3, chooserBackground.Width, 3), clr);
+            sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X, (rowHeight * 2) - 3, chooserBackground.Width, 3), clr);
+            sBatch.Draw(ScreenManager.BlankTexture, new RectangleF(chooserBackground.X, (rowHeight * 3) - 3, chooserBackground.Width, 3), clr);
 
             RectangleF localPos = new RectangleF(buttonX, 0, buttonSpace, buttonSpace);
             

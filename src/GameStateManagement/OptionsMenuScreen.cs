@@ -160,11 +160,11 @@ namespace GameStateManagement {
 			base.UpdateMenuEntryLocations();
 			
 			var blockOffset = -40;
-			var longest = Global.ScreenCenter.X - 40;
+			var toggleX = Global.ScreenCenter.X - 40;
 			
-			soundsEnabled.Position = new Vector2(longest, soundsEnabled.Position.Y + blockOffset);
-			musicEnabled.Position = new Vector2(longest, musicEnabled.Position.Y + blockOffset);
-			vibrationEnabled.Position = new Vector2(longest, vibrationEnabled.Position.Y + blockOffset);
+			soundsEnabled.Position = new Vector2(toggleX, soundsEnabled.Position.Y + blockOffset);
+			musicEnabled.Position = new Vector2(toggleX, musicEnabled.Position.Y + blockOffset);
+			vibrationEnabled.Position = new Vector2(toggleX, vibrationEnabled.Position.Y + blockOffset);
 			resetScores.Position = new Vector2(resetScores.Position.X, resetScores.Position.Y + blockOffset);
 			
 			scoreloopConfig.Position = new Vector2(45, Global.ScreenSize.Y - 20);
@@ -172,7 +172,7 @@ namespace GameStateManagement {
 		
 		public override void Draw(GameTime gameTime) {
 			// 40% black, used both to dim the icons of disabled toggles and as the account strip.
-			Color transparent = Color.Lerp(Color.Transparent, Color.Black, .4f);
+			Color shade = Color.Lerp(Color.Transparent, Color.Black, .4f);
 			// The strip covers the label, the Scoreloop icon and 25 px of padding.
 			var width = scoreloopConfig.GetWidth(this) + scoreloop.Texture.Width + 25;
 			
@@ -180,10 +180,10 @@ namespace GameStateManagement {
 			
 			sb.Begin();
 			sb.Draw(background.Texture, Vector2.Zero, Color.White);
-			sb.Draw(music.Texture, musicEnabled.Position - new Vector2(56, 20), musicEnabled.Value ? Color.White : transparent);
-			sb.Draw(sound.Texture, soundsEnabled.Position - new Vector2(56, 20), soundsEnabled.Value ? Color.White : transparent);
-			sb.Draw(vibration.Texture, vibrationEnabled.Position - new Vector2(56, 20), vibrationEnabled.Value ? Color.White : transparent);
-			sb.Draw(ScreenManager.BlankTexture, (Rectangle)new RectangleF(new Vector2(0, Global.ScreenSize.Y - 40), new Vector2(width, 40)), transparent);
+			sb.Draw(music.Texture, musicEnabled.Position - new Vector2(56, 20), musicEnabled.Value ? Color.White : shade);
+			sb.Draw(sound.Texture, soundsEnabled.Position - new Vector2(56, 20), soundsEnabled.Value ? Color.White : shade);
+			sb.Draw(vibration.Texture, vibrationEnabled.Position - new Vector2(56, 20), vibrationEnabled.Value ? Color.White : shade);
+			sb.Draw(ScreenManager.BlankTexture, (Rectangle)new RectangleF(new Vector2(0, Global.ScreenSize.Y - 40), new Vector2(width, 40)), shade);
 			sb.Draw(scoreloop.Texture, new Vector2(5, Global.ScreenSize.Y - 25), Color.White);
 			sb.End();
 			
