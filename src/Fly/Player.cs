@@ -53,7 +53,7 @@ namespace Fly
             // Pixel position divided by 64 gives simulation units: (32, 80) becomes (0.5, 1.25).
             Body.Position = new Vector2(32, 80) / WingItGame.PixelsPerMeter;
             // Scaled by frame rate from a base of 200 per 60 frames. At 30 fps the force is 100.
-            Body.ApplyForce(new Vector2(200.0f / 60f * (float)Global.FramesPerSecond, 0));
+            Body.ApplyForce(new Vector2(200.0f / 60f * Global.FramesPerSecond, 0));
             Body.Friction = 0;
             Body.OnCollision += new OnCollisionEventHandler(player_OnCollision);
 

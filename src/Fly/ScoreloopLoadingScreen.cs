@@ -89,7 +89,7 @@ namespace Fly {
 				End(false, "");
 			
 			if(isEnd) {
-				if(isSuccess != true) {
+				if(!isSuccess) {
 					GuideHelper.ShowOKAlertMessageBox(title, specialMessage == "" ? errorMessage : specialMessage);
 				}
 				
@@ -121,8 +121,7 @@ namespace Fly {
 			
 			ScreenManager.SpriteBatch.Draw(scoreloopIcon.Texture, Global.ScreenCenter - new Vector2(0, 25), null, Color.White, rotation, scoreloopIcon.Origin, 1, SpriteEffects.None, 0);
 			
-			string text = loadingText;
-			ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, text, Global.ScreenCenter - ScreenManager.Font.MeasureString(text) / 2 + new Vector2(0, 25), Color.White);
+			ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, loadingText, Global.ScreenCenter - ScreenManager.Font.MeasureString(loadingText) / 2 + new Vector2(0, 25), Color.White);
 			ScreenManager.SpriteBatch.End();
 			
 			base.Draw(gameTime);

@@ -41,15 +41,15 @@ namespace Fly
                 else
                 {
                     // Used when no menu was prepared: loads it through the loading screen.
-                    GameStateManagement.LoadingScreen.Load(ScreenManager, false, ControllingPlayer, new MainMenuScreen());
+                    LoadingScreen.Load(ScreenManager, false, ControllingPlayer, new MainMenuScreen());
                 }
             }
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
         }
         
-        public override void Draw(Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Draw(GameTime gameTime)
         {
-            Global.Graphics.GraphicsDevice.Clear(Microsoft.Xna.Framework.Color.Red);
+            Global.Graphics.GraphicsDevice.Clear(Color.Red);
             base.Draw(gameTime);
         }
     }

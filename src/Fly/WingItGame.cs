@@ -103,8 +103,8 @@ namespace Fly
 
         protected override void Initialize()
         {
-            Viewport vpPort = Global.Graphics.GraphicsDevice.Viewport;
-            Global.ScreenCenter = new Vector2((float)vpPort.Width / 2, (float)Global.Graphics.GraphicsDevice.Viewport.Height / 2);
+            Viewport viewport = Global.Graphics.GraphicsDevice.Viewport;
+            Global.ScreenCenter = new Vector2((float)viewport.Width / 2, (float)viewport.Height / 2);
 
             graphics.GraphicsDevice.PresentationParameters.PresentationInterval = PresentInterval.One;
 

@@ -74,7 +74,7 @@ namespace GameStateManagement {
 		}
 		
 		public override void Activate(bool instancePreserved) {
-			if(instancePreserved != true) {
+			if(!instancePreserved) {
 				if(content == null)
 					content = new ContentManager(ScreenManager.Game.Services, "Content");
 				

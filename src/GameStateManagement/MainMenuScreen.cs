@@ -57,8 +57,8 @@ namespace GameStateManagement
             MenuEntries.Add(settingsMenuEntry);
             // Ads are switched on whenever a main menu is built, because GameOverScreen switches
             // them off. On an 800-wide screen the centre X is 400, so the ad sits at (160, 10).
-            Prirobex.AdManager.AdsEnabled = true;
-            Prirobex.AdManager.AdPosition = new Vector2(Global.ScreenCenter.X - 240, 10);
+            AdManager.AdsEnabled = true;
+            AdManager.AdPosition = new Vector2(Global.ScreenCenter.X - 240, 10);
 
 
         }

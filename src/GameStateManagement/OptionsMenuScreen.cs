@@ -58,8 +58,6 @@ namespace GameStateManagement {
 		
 		void NetworkOffline() {
 			scoreloopConfig.Text = "Not Connected";
-
-			var sess = ScoreloopManager.User;
 		}
 		
 		void ScoreloopManager_UserUpdated(User user) {

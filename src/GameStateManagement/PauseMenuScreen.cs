@@ -148,7 +148,7 @@ namespace GameStateManagement
         void QuitGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             // Button index 1 is "yes"; "no" at index 0 is the default.
-            var result = Guide.BeginShowMessageBox("Exit Game", "Are you sure you want to quit this game?",
+            Guide.BeginShowMessageBox("Exit Game", "Are you sure you want to quit this game?",
                                     new string[] { "no","yes" }, 0, MessageBoxIcon.Alert,
                                     r =>
                                     {
