@@ -79,7 +79,7 @@ namespace WingIt.Tests
         /// </summary>
         public void Frames(double seconds)
         {
-            TimeSpan step = TimeSpan.FromTicks(333333);
+            TimeSpan step = Game.TargetElapsedTime;
             for (int i = 0; i < seconds * 30; i++)
             {
                 time += step;
@@ -125,7 +125,7 @@ namespace WingIt.Tests
         {
             InputState input = new InputState();
             input.CurrentKeyboardStates[0] = new KeyboardState(key);
-            Top.HandleInput(new GameTime(time, TimeSpan.FromTicks(333333)), input);
+            Top.HandleInput(new GameTime(time, Game.TargetElapsedTime), input);
         }
 
         /// <summary>
